@@ -1,0 +1,11 @@
+namespace CircularChess.CChessProxy
+{
+    /// <summary>
+    /// The two sides of a game.
+    /// </summary>
+    public enum CChessGameColors
+    {
+        White,
+        Black
+    }
+}
