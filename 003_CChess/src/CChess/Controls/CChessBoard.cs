@@ -229,7 +229,7 @@ namespace CChess.Controls
             img = new Image();
             img.SetSource(dl, "white_rook.png");
             dict.Add(CChessColors.White, img);
-            _images.Add(ChessPieceTypes.Castle, dict);
+            _images.Add(ChessPieceTypes.Rook, dict);
 
             dict = new Dictionary<CChessColors, Image>();
             img = new Image();
@@ -247,7 +247,7 @@ namespace CChess.Controls
             img = new Image();
             img.SetSource(dl, "white_bishop.png");
             dict.Add(CChessColors.White, img);
-            _images.Add(ChessPieceTypes.Priest, dict);
+            _images.Add(ChessPieceTypes.Bishop, dict);
 
             dict = new Dictionary<CChessColors, Image>();
             img = new Image();

@@ -130,7 +130,7 @@ namespace CChess.Controls
         {
             get
             {
-                if (_data_square.Color == CChessColors.WHITE) return CChessBoard.white_color;
+                if (_data_square.Color == CChessColors.White) return CChessBoard.white_color;
                 else return CChessBoard.black_color;
             }
         }
