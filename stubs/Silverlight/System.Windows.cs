@@ -285,7 +285,7 @@ namespace System.Windows
             SiteFolder = site_folder;
         }
 
-        public static PluginWindow Current
+        internal static PluginWindow Current
         {
             get { return _current; }
         }
