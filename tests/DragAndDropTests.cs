@@ -75,19 +75,18 @@ namespace Tests
         }
 
         [Fact]
-        public void ReturnToStart_set_during_a_drag_sends_the_element_back_and_a_press_clears_it()
+        public void ReturnToStart_sends_the_element_back_after_every_drag()
         {
             _drag.ReturnToStart = true;
             Press(130, 110);
             Move(150, 150);
             Release(150, 150);
-            Assert.Equal(new Point(120, 140), Left_Top());
+            Assert.Equal(new Point(100, 100), Left_Top());
 
             Press(130, 110);
-            _drag.ReturnToStart = true;
             Move(200, 200);
             Release(200, 200);
-            Assert.Equal(new Point(120, 140), Left_Top());
+            Assert.Equal(new Point(100, 100), Left_Top());
         }
 
         [Fact]
@@ -97,6 +96,11 @@ namespace Tests
             Press(130, 110);
             Move(150, 150);
             Release(150, 150);
+            Assert.Equal(new Point(100, 100), Left_Top());
+
+            _drag.CustomMouseMove += (s, a) => a.StopDragging = a.ReturnToStartingPoint = true;
+            Press(130, 110);
+            Move(150, 150);
             Assert.Equal(new Point(100, 100), Left_Top());
 
             DragAndDrop stopping = new DragAndDrop();

@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Windows;
+using System.Windows.Browser.Net;
 using System.Windows.Controls;
 using System.Windows.Media;
 using CChess.Controls;
+using CircularChess.CChessProxy;
 using Xunit;
 using static Browser.Browser;
 
@@ -57,6 +60,30 @@ namespace Tests
             Run("reload white");
             Assert.Equal(before, Screen("white"));
             Assert.Contains("  ring 1: Q . P . p . . q k p", before);
+        }
+
+        // Answers the opponent; the player lookup fails, so the board is never built.
+        public class OpponentOnlyService
+        {
+            public CChessGamesPlayers GetOpponent() { return new CChessGamesPlayers() { player_nick = "bob" }; }
+        }
+
+        [Fact]
+        public void The_move_poll_waits_for_the_board()
+        {
+            SoapHttpClientProtocol.RegisterService("CChessService.svc", new OpponentOnlyService());
+            PluginWindow window = new PluginWindow(AppContext.BaseDirectory);
+            try
+            {
+                window.Load("Page.xaml");
+                Assert.Throws<WebException>(() => PluginClock.Advance(0));
+                PluginClock.Advance(4000);
+                Assert.Null(Board(window));
+            }
+            finally
+            {
+                window.Close();
+            }
         }
 
         [Fact]

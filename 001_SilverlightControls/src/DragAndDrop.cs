@@ -34,6 +34,9 @@ namespace Silverlight.Controls
         //a bool to indicate whether the current element should return to its starting NODE or stay in place on mouse up
         private bool _return_to_start;
 
+        //a bool set by the constructor or ReturnToStart, that every drag starts from
+        private bool _return_to_start_setting;
+
         //a bool to indicate if there is something being dragged
         private bool _is_dragging;
 
@@ -129,7 +132,7 @@ namespace Silverlight.Controls
 
         public bool ReturnToStart
         {
-            set { _return_to_start = value; }
+            set { _return_to_start = _return_to_start_setting = value; }
             get { return _return_to_start; }
         }
 
@@ -157,7 +160,7 @@ namespace Silverlight.Controls
         public DragAndDrop(bool center_on_mouse_down, bool return_to_start)
         {
             _center_on_mouse_down = center_on_mouse_down;
-            _return_to_start = return_to_start;
+            _return_to_start = _return_to_start_setting = return_to_start;
             _is_dragging = false;
             _current_element = null;
             _root = null;
@@ -239,8 +242,8 @@ namespace Silverlight.Controls
             // offset X is 20.
             if (_center_on_mouse_down)
             {
-                double left = e.GetPosition(parent).X - elem.Width / 2;
-                double top = e.GetPosition(parent).Y - elem.Height / 2;
+                double left = e.GetPosition(parent).X - elem.ActualWidth / 2;
+                double top = e.GetPosition(parent).Y - elem.ActualHeight / 2;
 
                 elem.SetValue(Canvas.TopProperty, top);
                 elem.SetValue(Canvas.LeftProperty, left);
@@ -259,9 +262,9 @@ namespace Silverlight.Controls
             // the pointer is outside it.
             _current_element.CaptureMouse();
 
-            // A press always passes false, so unless a handler sets ReturnToStartingPoint, the
-            // return flag is cleared for this drag.
-            DragAndDropEventArgs drag = new DragAndDropEventArgs(e, false);
+            // A press passes the return flag this drag starts from, set by the constructor or
+            // ReturnToStart; a handler may change it through ReturnToStartingPoint.
+            DragAndDropEventArgs drag = new DragAndDropEventArgs(e, _return_to_start_setting);
 
             if (_custom_mouse_down != null)
                 _custom_mouse_down(elem, drag);
@@ -339,12 +342,11 @@ namespace Silverlight.Controls
 
         private void ExecuteEventArgs(DragAndDropEventArgs event_args)
         {
-            // Stopping runs first and uses the return flag as it stood before this event. The flag
-            // from the arguments is stored afterwards.
+            // The flag from the arguments is stored first, so stopping uses the handler's choice.
+            _return_to_start = event_args.ReturnToStartingPoint;
+
             if (event_args.StopDragging)
                 StopDragging();
-
-            _return_to_start = event_args.ReturnToStartingPoint;
         }
 
         /// <summary>
@@ -375,9 +377,8 @@ namespace Silverlight.Controls
                 ReturnToStartPoint();
 
             _is_dragging = false;
-            // The flag is reset after every drag, so ReturnToStart set on the object only covers
-            // drags until the first one ends.
-            _return_to_start = false;
+            // The flag is reset after every drag to the one set by the constructor or ReturnToStart.
+            _return_to_start = _return_to_start_setting;
             _current_element = null;
         }
 

@@ -70,5 +70,11 @@ namespace CChess
             // object identity.
             return (_square == square.Square) && (_ring == square.Ring);
         }
+
+        // Equal squares hash alike, from the same ring and square numbers.
+        public override int GetHashCode()
+        {
+            return (_ring << 8) | _square;
+        }
     };
 };

@@ -120,7 +120,7 @@ namespace CircularChess
 
         public void YouGotten(IAsyncResult iar)
         {
-            you = proxy.EndGetOpponent(iar);
+            you = proxy.EndGetYou(iar);
             your_textblock.Text = you.player_nick;
 
             // creates chessboard
@@ -210,13 +210,13 @@ namespace CircularChess
         }
 
         /// <summary>
-        /// Polls only when an opponent is known and it is not this player's turn. The timer stops
-        /// before the request, so at most one request is in flight; LastMoveGotten or the animation
-        /// end restarts it.
+        /// Polls only when an opponent is known, the board is built and it is not this player's
+        /// turn. The timer stops before the request, so at most one request is in flight;
+        /// LastMoveGotten or the animation end restarts it.
         /// </summary>
         void _new_move_timer_Tick(object sender, EventArgs e)
         {
-            if (!(opponent == null || (int)my_chessboard.CurrentMoveColor == you.color))
+            if (!(opponent == null || my_chessboard == null || (int)my_chessboard.CurrentMoveColor == you.color))
             {
                 new_move_timer.Stop();
                 proxy.BeginGetLastMove(_last_move.move_id, new AsyncCallback(LastMoveGotten), null);

@@ -30,8 +30,8 @@ namespace CircularChess
         /// </summary>
         public PlayerPicture()
         {
-            Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.PlayerPicture.xaml");
-            _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;
+            using (Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.PlayerPicture.xaml"))
+                _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;
             _player_name  = _canvas.FindName("player_name") as TextBlock;
             _player_img = _canvas.FindName("player_img") as Image;
             _border = _canvas.FindName("border") as Rectangle;

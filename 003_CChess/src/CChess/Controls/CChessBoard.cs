@@ -74,8 +74,8 @@ namespace CChess.Controls
         public CChessBoard(Color orientation, double radius, double inner_radius, CChess.CChessBoard data_board)
         {
 
-            Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessBoard.xaml");
-            _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;
+            using (Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessBoard.xaml"))
+                _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;
             _radius = radius;
             _inner_radius = inner_radius;
             base.Width = (_radius * 2);

@@ -36,8 +36,8 @@ namespace CChess.Controls
         /// <param name="img"></param>
         public CChessPiece(CChess.CChessPiece piece, CChessSquare square, Image img)
         {
-            Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessPiece.xaml");
-            _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;          
+            using (Stream source = base.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessPiece.xaml"))
+                _canvas = (base.InitializeFromXaml(new StreamReader(source).ReadToEnd())) as Canvas;
             _data_piece = piece;
             _img = img;
             // A null square means the piece starts off the board, as captured pieces do.

@@ -48,8 +48,8 @@ namespace CChess.Controls
 
         public CChessSquare(double outer_radius, double inner_radius, CChess.CChessSquare square, byte graphic_ring, byte graphic_square)
         {
-            System.IO.Stream xaml_stream = this.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessSquare.xaml");
-            _canvas = (Canvas)InitializeFromXaml(new System.IO.StreamReader(xaml_stream).ReadToEnd());
+            using (System.IO.Stream xaml_stream = this.GetType().Assembly.GetManifestResourceStream("CircularChess.CChess.Controls.CChessSquare.xaml"))
+                _canvas = (Canvas)InitializeFromXaml(new System.IO.StreamReader(xaml_stream).ReadToEnd());
             _data_square = square;
 
             // Assign variables before drawing
@@ -396,6 +396,12 @@ namespace CChess.Controls
             if (cchess_right == null) return false;
 
             return (Square == cchess_right.Square) && (Ring == cchess_right.Ring);
+        }
+
+        // Equal squares hash alike, from the same ring and square numbers.
+        public override int GetHashCode()
+        {
+            return (Ring << 8) | Square;
         }
 
     }
