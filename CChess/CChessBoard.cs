@@ -326,17 +326,17 @@ namespace CChess
                 // The piece has already been moved, so this is the destination square. Square is
                 // the 1-based number, not the array index.
                 CChessSquare destination_square = _pieces[piece_id - 1].Square;
-                CChessPiece capturing_piece = _pieces[piece_id - 1];
+                CChessPiece moved_piece = _pieces[piece_id - 1];
 
                 // White pawns start on squares 2 and 15 and promote on reaching 8 or 9. Black
                 // pawns start on 7 and 10 and promote on 1 or 16.
                 if(((destination_square.Square == 8) || (destination_square.Square == 9)) &&
-                    capturing_piece.Color == CChessColors.White)
-                    capturing_piece.Type = ChessPieceTypes.Queen;
+                    moved_piece.Color == CChessColors.White)
+                    moved_piece.Type = ChessPieceTypes.Queen;
 
                 if(((destination_square.Square == 1) || (destination_square.Square == 16)) &&
-                    capturing_piece.Color == CChessColors.Black)
-                    capturing_piece.Type = ChessPieceTypes.Queen;
+                    moved_piece.Color == CChessColors.Black)
+                    moved_piece.Type = ChessPieceTypes.Queen;
             }
         }
 

@@ -144,10 +144,10 @@ namespace CircularChess
                 _last_move = moves[i];
             }
 
-            // A player color of 1 gets the white border; any other value gets black.
-            Color newborder_color = you.color == 1 ? 
+            // A player color of 1 gets the white orientation; any other value gets black.
+            Color orientation = you.color == 1 ? 
                 CChess.Controls.CChessBoard.white_color : CChess.Controls.CChessBoard.black_color;
-            my_chessboard = new CChessBoard(newborder_color, 275, 100, cboard);
+            my_chessboard = new CChessBoard(orientation, 275, 100, cboard);
             my_chessboard.SetValue(Canvas.TopProperty, 0d);
             my_chessboard.SetValue(Canvas.LeftProperty, this.Width / 2 - my_chessboard.Width / 2);
 
@@ -306,14 +306,12 @@ namespace CircularChess
         /// </summary>
         private void SetPieceOnTop(CChessPiece piece)
         {
-            CChessSquare cquare = piece.Square;
-            cquare.SetValue(ZIndexProperty, 1);
+            piece.Square.SetValue(ZIndexProperty, 1);
         }
 
         private void SetPieceOnBottom(CChessPiece piece)
         {
-            CChessSquare cquare = piece.Square;
-            cquare.SetValue(ZIndexProperty, 0);
+            piece.Square.SetValue(ZIndexProperty, 0);
         }
 
         /// <summary>
@@ -344,11 +342,10 @@ namespace CircularChess
         void _drag_drop_CustomMouseDown(FrameworkElement sender, DragAndDropEventArgs args)
         {
             CChessPiece piece = sender as CChessPiece;
-            CChessSquare current_square = piece.Square;
 
             SetPieceOnTop(piece);
 
-            current_selected_square = current_square;
+            current_selected_square = piece.Square;
             current_selected_square.MarkSelected();
         }
 
@@ -394,7 +391,6 @@ namespace CircularChess
         {
             // == GAMELOGIC ==
             CChessPiece piece = sender as CChessPiece;
-            CChessSquare current_square = piece.Square;
 
             SetPieceOnBottom(piece);
 

@@ -222,7 +222,6 @@ namespace CChess.Controls
             _images = new Dictionary<ChessPieceTypes, Dictionary<CChessColors, Image>>();
 
             Dictionary<CChessColors, Image> dict = new Dictionary<CChessColors, Image>();
-            dict = new Dictionary<CChessColors, Image>();
             Image img = new Image();
             img.SetSource(dl, "black_rook.png");
             dict.Add(CChessColors.Black, img);
@@ -298,12 +297,12 @@ namespace CChess.Controls
         {
             // Draw walks the data-arranged array, but it covers all 64 squares, so the orientation
             // does not affect the result.
-            double square_heigth = this.SquareHeight;
+            double square_height = this.SquareHeight;
             double bottom, top;
             for (byte ring = 1; ring <= 4; ring++)
             {
-                bottom = _inner_radius + ((ring - 1) * square_heigth);
-                top = _inner_radius + (ring * square_heigth);
+                bottom = _inner_radius + ((ring - 1) * square_height);
+                top = _inner_radius + (ring * square_height);
                 for (byte square = 1; square <= 16; square++)
                 {
                     _squares[ring - 1, square - 1].InnerRadius = bottom;
@@ -401,7 +400,6 @@ namespace CChess.Controls
                             b = 12;
                         }
                     }
-                    double left_distance;
                     Range<double> range;
                     double angle;
                     for (int i = a; i <= b; i++)
