@@ -61,9 +61,8 @@ namespace CChess
         public void Initialize()
         {
             // In every ring, white occupies array indices 0, 1, 14 and 15, and black occupies 6 to
-            // 9. Ring index 0 holds queens and kings, 1 bishops, 2 knights and 3 rooks. The loop
-            // bound must stay equal to Const.PIECES.
-            for(int id = 1; id <= 32; ++id)
+            // 9. Ring index 0 holds queens and kings, 1 bishops, 2 knights and 3 rooks.
+            for(int id = 1; id <= Const.PIECES; ++id)
                 switch(id)
                 {
                     // white queen

@@ -8,6 +8,6 @@ namespace CChess
         /// <summary>
         /// One square's arc in radians: pi / 8, so 16 squares make a full circle.
         /// </summary>
-        public const double SQUARE_ANGLE = 0.39269908169872414;
+        public const double SQUARE_ANGLE = System.Math.PI / 8;
     };
 };

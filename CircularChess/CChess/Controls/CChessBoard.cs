@@ -81,19 +81,19 @@ namespace CChess.Controls
             base.Width = (_radius * 2);
             base.Height = (_radius * 2);
             _orientation = orientation;
-            _pieces = new CChessPiece[32];
-            _squares = new CChessSquare[4, 16];
-            _graphic_arranged_squares = new CChessSquare[4, 16];
+            _pieces = new CChessPiece[Const.PIECES];
+            _squares = new CChessSquare[Const.RINGS, Const.SQUARES];
+            _graphic_arranged_squares = new CChessSquare[Const.RINGS, Const.SQUARES];
             _data_board = data_board;
             double bottom, top;
             byte real_column;
-            for (byte ring = 0; ring < 4; ring++)
+            for (byte ring = 0; ring < Const.RINGS; ring++)
             {
                 // Rings are drawn from the inner circle outward. With radius 200 and inner radius
                 // 40 each ring is 40 thick, so ring 0 spans 40 to 80 and ring 3 spans 160 to 200.
                 bottom = _inner_radius + (ring * this.SquareHeight);
                 top = _inner_radius + ((ring + 1) * this.SquareHeight);
-                for (byte column = 0; column < 16; column++)
+                for (byte column = 0; column < Const.SQUARES; column++)
                 {
                     //What do i want: Peice to lay @ graphically arranged [0,0]
                     //This gets piece from data arranged [0,0+8==8]
@@ -287,7 +287,7 @@ namespace CChess.Controls
             {
                 // This is the thickness of one ring, a quarter of the usable band. Radius 200 and
                 // inner radius 40 give 40.
-                return ((_radius - _inner_radius) / 4);
+                return ((_radius - _inner_radius) / Const.RINGS);
             }
         }
         /// <summary>
@@ -299,11 +299,11 @@ namespace CChess.Controls
             // does not affect the result.
             double square_height = this.SquareHeight;
             double bottom, top;
-            for (byte ring = 1; ring <= 4; ring++)
+            for (byte ring = 1; ring <= Const.RINGS; ring++)
             {
                 bottom = _inner_radius + ((ring - 1) * square_height);
                 top = _inner_radius + (ring * square_height);
-                for (byte square = 1; square <= 16; square++)
+                for (byte square = 1; square <= Const.SQUARES; square++)
                 {
                     _squares[ring - 1, square - 1].InnerRadius = bottom;
                     _squares[ring - 1, square - 1].OuterRadius = top;
@@ -329,7 +329,7 @@ namespace CChess.Controls
         /// </summary>
         public void Initialize()
         {
-            for (int pindex = 1; pindex <= 32; pindex++)
+            for (int pindex = 1; pindex <= Const.PIECES; pindex++)
             {
                 CChess.CChessPiece piece = this._data_board.Pieces[pindex - 1];
                 // A captured piece gets no square. It is still created so that _pieces keeps one
@@ -358,7 +358,7 @@ namespace CChess.Controls
                 double sq_height = this.SquareHeight;
                 byte ring = 0;
                 double top;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Const.RINGS; i++)
                 {
                     top = this._inner_radius + (i * sq_height);
                     // The comparisons are strict. A point exactly on a ring border, or inside the
@@ -369,7 +369,7 @@ namespace CChess.Controls
                         break;
                     }
                 }
-                if (ring >= 1 && ring <= 4)
+                if (ring >= 1 && ring <= Const.RINGS)
                 {
                     byte a, b;
                     // The quadrant limits the search to four of the sixteen sectors, each π/8

@@ -364,7 +364,7 @@ namespace CChess.Controls
         {
             double radius = _outer_radius;
 
-            for (int i = 1; i <= 4 - _graphic_ring; i++)
+            for (int i = 1; i <= Const.RINGS - _graphic_ring; i++)
             {
                 radius += _outer_radius - _inner_radius;
             }
